@@ -22,8 +22,8 @@ namespace RotorMania
             public Options.Difficulty difficulty = Options.Difficulty.Easy;
 
             /// <summary>
-            /// Shorter times sort first. A filled entry compared with an empty one (ticks 0)
-            /// returns -1. A non-Entry object compares as equal.
+            /// Shorter times sort first and empty entries (ticks 0) last. A non-Entry object
+            /// compares as equal.
             /// </summary>
             public int CompareTo(object obj)
             {
@@ -34,6 +34,8 @@ namespace RotorMania
                     long other = ((Entry)obj).ticks;
                     if (this.ticks > 0 && other == 0)
                         n = -1;
+                    else if (this.ticks == 0 && other > 0)
+                        n = 1;
                     else
                         n = ticks.CompareTo(other);
                 }

@@ -35,7 +35,7 @@ namespace RotorMania
             int slot = Util.Random.Next(0, Constants.MaxPlates - 1);
             // Loops until it finds a non-empty slot in this silo. It never returns if every
             // candidate slot is empty.
-            while (rotor.plates[slot].slots[silo].type == BallType.Empty)
+            while (rotor.plates[slot].slots[silo].type == Plate.Slot.Type.Empty)
             {
                 slot = Util.Random.Next(0, Constants.MaxPlates - 1);
             }

@@ -76,6 +76,11 @@ namespace RotorMania
         public string Name { get { return name; } }
         public object Value { get { return value; } set { this.value = value; } }
 
+        public Option(string name)
+            : this(name, null)
+        {
+        }
+
         public Option(string name, object value)
         {
             this.name = name;

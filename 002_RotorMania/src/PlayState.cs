@@ -405,6 +405,7 @@ namespace RotorMania
 			{
 				// Only update inputs on game mode
 				ProcessXBoxInputs();
+				ProcessPCInputs();
 			}
 		}
 
@@ -726,10 +727,8 @@ namespace RotorMania
 			}
 			else if (state.ThumbSticks.Left.X < -Constants.Tolerance)
 			{
-				// For this direction the pointer is adjusted before the camera turns, so it
-				// follows the angle from the previous frame.
-				AdjustPointer();
 				ChangeCameraYAngle(-cameraAngleIncrement);
+				AdjustPointer();
 			}
 			// Left thumbstick up/down
 			if (state.ThumbSticks.Left.Y > Constants.Tolerance)

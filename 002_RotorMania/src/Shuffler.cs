@@ -2,7 +2,6 @@ using System;
 
 using Microsoft.Xna.Framework;
 
-using ConstructorGameLibrary;
 
 namespace RotorMania
 {

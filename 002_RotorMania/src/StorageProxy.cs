@@ -413,7 +413,7 @@ namespace RotorMania
 			{
 				// A loaded chart replaces the shared instance; with no file the current instance
 				// is returned as it is.
-				hiscore = obj as HiScore;
+				hiscore = (HiScore)obj;
 				HiScore.Instance = hiscore;
 			}
 

@@ -43,6 +43,7 @@ namespace RotorMania
 		{
 			//create the device (by the game class)
 			graphics = new GraphicsDeviceManager(this);
+			graphics.PreparingDeviceSettings += graphics_PreparingDeviceSettings;
 
 			// This runs in the constructor, before the device exists; if no mode fits, the game
 			// exits.
@@ -83,9 +84,6 @@ namespace RotorMania
 			}
 		}
 
-		/// <summary>
-		/// Nothing subscribes this handler to any event.
-		/// </summary>
 		private void graphics_PreparingDeviceSettings(Object sender,
 			PreparingDeviceSettingsEventArgs e)
 		{
