@@ -34,7 +34,7 @@ namespace Microsoft.Xna.Framework
         static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
 
         readonly GameTime time = new GameTime { ElapsedGameTime = FrameTime };
-        bool exiting;
+        bool initialized, exiting;
         internal GraphicsDeviceManager graphicsManager;
 
         public Game()
@@ -52,7 +52,6 @@ namespace Microsoft.Xna.Framework
 
         public void Run()
         {
-            Initialize();
             Keyboard.StartTerminal();
             Stopwatch clock = Stopwatch.StartNew();
             long frames = 0;
@@ -66,9 +65,14 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        /// <summary>Runs one frame: input, Update, Draw, music, then the screen.</summary>
+        /// <summary>Runs one frame: input, Update, Draw, music, then the screen; the first initializes.</summary>
         public void Tick()
         {
+            if (!initialized)
+            {
+                initialized = true;
+                Initialize();
+            }
             Keyboard.NextFrame();
             time.TotalGameTime += FrameTime;
             Update(time);

@@ -53,16 +53,21 @@ namespace Microsoft.Xna.Framework.Input
                 new Thread(ReadTerminal) { IsBackground = true }.Start();
         }
 
+        static readonly Keys[] TypedKeys = { Keys.Tab, Keys.Enter, Keys.Escape, Keys.Space, Keys.Left, Keys.Up, Keys.Right, Keys.Down, Keys.Delete };
+
+        /// <summary>Arrows, Enter, Escape, Tab, Space, Delete, letters, '-' and '+'; Shift+arrow also holds LeftShift.</summary>
         static void ReadTerminal()
         {
             while (true)
             {
                 ConsoleKeyInfo info = Console.ReadKey(true);
-                Keys key = info.KeyChar == '+' ? Keys.OemPlus : info.KeyChar == '-' ? Keys.OemMinus : (Keys)info.Key;
-                bool arrow = key >= Keys.Left && key <= Keys.Down;
-                if (key == Keys.OemPlus || key == Keys.OemMinus ? info.KeyChar != '+' && info.KeyChar != '-' : !Enum.IsDefined(typeof(Keys), key) || key >= Keys.LeftShift || key == Keys.None)
+                Keys key = (Keys)info.Key;
+                if (info.KeyChar == '+' || info.KeyChar == '-')
+                    key = info.KeyChar == '+' ? Keys.OemPlus : Keys.OemMinus;
+                else if ((key < Keys.A || key > Keys.Z) && Array.IndexOf(TypedKeys, key) < 0)
                     continue;
-                if (arrow && (info.Modifiers & ConsoleModifiers.Shift) != 0)
+
+                if (key >= Keys.Left && key <= Keys.Down && (info.Modifiers & ConsoleModifiers.Shift) != 0)
                     Type(key, Keys.LeftShift);
                 else
                     Type(key);
