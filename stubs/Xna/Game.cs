@@ -13,11 +13,7 @@ namespace Microsoft.Xna.Framework
 {
     public enum PlayerIndex { One, Two, Three, Four }
 
-    public class GameTime
-    {
-        public TimeSpan TotalGameTime { get; internal set; }
-        public TimeSpan ElapsedGameTime { get; internal set; }
-    }
+    public class GameTime { }
 
     public class GameServiceContainer : IServiceProvider
     {
@@ -33,7 +29,7 @@ namespace Microsoft.Xna.Framework
     {
         static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
 
-        readonly GameTime time = new GameTime { ElapsedGameTime = FrameTime };
+        readonly GameTime time = new GameTime();
         bool initialized, exiting;
         internal GraphicsDeviceManager graphicsManager;
 
@@ -74,7 +70,6 @@ namespace Microsoft.Xna.Framework
                 Initialize();
             }
             Keyboard.NextFrame();
-            time.TotalGameTime += FrameTime;
             Update(time);
             Draw(time);
             MediaPlayer.Advance(FrameTime);

@@ -12,12 +12,12 @@ using SN = System.Numerics;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public enum SpriteBlendMode { None, AlphaBlend, Additive }
-    public enum SpriteSortMode { Deferred, Immediate, Texture, BackToFront, FrontToBack }
+    public enum SpriteBlendMode { None, AlphaBlend }
+    public enum SpriteSortMode { Deferred, Immediate }
     public enum SaveStateMode { None, SaveState }
-    public enum CullMode { None, CullClockwiseFace, CullCounterClockwiseFace }
-    public enum Blend { Zero, One, SourceAlpha, InverseSourceAlpha }
-    public enum CompareFunction { Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
+    public enum CullMode { None, CullCounterClockwiseFace }
+    public enum Blend { SourceAlpha, InverseSourceAlpha }
+    public enum CompareFunction { LessEqual }
     public enum SurfaceFormat { Color, Single }
     public enum DepthFormat { Depth24Stencil8 }
     public enum DeviceType { Hardware }

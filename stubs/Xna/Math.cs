@@ -11,7 +11,6 @@ namespace Microsoft.Xna.Framework
 
         public Vector2(float x, float y) { X = x; Y = y; }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
     }
 
