@@ -1,5 +1,6 @@
 // Stand-in for XNA Framework 3.1 (Microsoft.Xna.Framework.Content): reads Content/<name>.<ext>
-// beside the program and takes what the game needs from the file's own header.
+// beside the program and takes what the game needs from the file's own header. An asset loads once,
+// until Unload.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ namespace Microsoft.Xna.Framework.Content
             { typeof(Song), ".wav" }, { typeof(SoundEffect), ".wav" }
         };
 
+        readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
+
         public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, string.Empty) { }
 
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
@@ -36,13 +39,16 @@ namespace Microsoft.Xna.Framework.Content
         public virtual T Load<T>(string assetName)
         {
             string name = assetName.Replace('\\', '/');
+            object asset;
+            if (loaded.TryGetValue(name, out asset))
+                return (T)asset;
+
             string extension;
             string path = Path.Combine(AppContext.BaseDirectory, RootDirectory, name);
             if (!Extensions.TryGetValue(typeof(T), out extension) || !File.Exists(path + extension))
                 throw new ContentLoadException(string.Format("Error loading \"{0}\". File not found.", assetName));
 
             byte[] data = File.ReadAllBytes(path + extension);
-            object asset;
             if (typeof(T) == typeof(Texture2D))
                 asset = new Texture2D(Path.GetFileName(name), BigEndian(data, 16), BigEndian(data, 20));
             else if (typeof(T) == typeof(SpriteFont))
@@ -53,10 +59,11 @@ namespace Microsoft.Xna.Framework.Content
                 asset = new Song(WaveDuration(data));
             else
                 asset = new SoundEffect(WaveDuration(data));
+            loaded[name] = asset;
             return (T)asset;
         }
 
-        public virtual void Unload() { }
+        public virtual void Unload() { loaded.Clear(); }
 
         /// <summary>The PNG header's width and height are big-endian at 16 and 20.</summary>
         static int BigEndian(byte[] data, int offset)
