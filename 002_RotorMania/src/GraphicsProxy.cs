@@ -16,6 +16,12 @@ namespace RotorMania
         static float width;
         static float height;
 
+        /// <summary>
+        /// The device manager handed to Init, and the sprite batch made on its device there.
+        /// </summary>
+        static GraphicsDeviceManager graphics;
+        static SpriteBatch spriteBatch;
+
         static Effect effect;
         static Effect effectPostDoF; //Shader used to apply the DoF
         static Effect effectPostBlur; //Shader used to generate the blurred image
@@ -78,6 +84,8 @@ namespace RotorMania
         /// </summary>
         public static void Init(GraphicsDeviceManager graphics, ContentManager content)
         {
+            GraphicsProxy.graphics = graphics;
+            spriteBatch = new SpriteBatch(graphics.GraphicsDevice);
             effect = content.Load<Effect>("Fx\\Shader");
             effectPostDoF = content.Load<Effect>("Fx\\PostProcessDoF");
             effectPostBlur = content.Load<Effect>("Fx\\PostProcessBlur");
@@ -231,8 +239,6 @@ namespace RotorMania
         public static void Draw(Scene scene)
         {
 
-            SpriteBatch spriteBatch = null;
-            GraphicsDeviceManager graphics = null;
             Viewport vp = graphics.GraphicsDevice.Viewport;
 
             //Select shader passes that will generate the texture of the DEPTH MAP
@@ -360,7 +366,7 @@ namespace RotorMania
         /// </summary>
         static Texture2D RenderDepthMap(Scene scene, DepthStencilBuffer dsb, RenderTarget2D rt2D)
         {
-            GraphicsDevice gd = null;
+            GraphicsDevice gd = graphics.GraphicsDevice;
             gd.RenderState.DepthBufferFunction = CompareFunction.LessEqual;
             gd.SetRenderTarget(0, rt2D);
             DepthStencilBuffer old = gd.DepthStencilBuffer;
@@ -378,7 +384,6 @@ namespace RotorMania
         /// </summary>
         static void DrawScene(Scene scene)
         {
-            GraphicsDeviceManager graphics = null;
             //Draws the scene
             effect.Begin(SaveStateMode.SaveState);
 
