@@ -241,11 +241,10 @@ namespace RotorMania
 				index = options.Count - 1;
 			}
 
-			// Hidden items are skipped. This loop has no wrap, so it needs a visible option below
-			// any hidden run; hidden items at the top would send the index below zero.
+			// Hidden items are skipped, wrapping past the first item to the last.
 			while (!options[index].Visible)
 			{
-				index--;
+				index = (index + options.Count - 1) % options.Count;
 			}
 
 			SoundProxy.PlaySound("menu");
@@ -257,13 +256,13 @@ namespace RotorMania
 		void IncrementIndex()
 		{
 			index++;
-			// The wrap happens before hidden items are skipped, so a hidden run at the end of the
-			// list would go past the last item.
+			// Moving down from the last item wraps to the first one, and hidden items are skipped
+			// with the same wrap.
 			index = index % options.Count;
 
 			while (!options[index].Visible)
 			{
-				index++;
+				index = (index + 1) % options.Count;
 			}
 
 			SoundProxy.PlaySound("menu");
