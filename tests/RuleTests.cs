@@ -75,6 +75,15 @@ namespace RotorMania.Tests
         }
 
         [Fact]
+        public void ShuffleReachesTheLastColoursSilo()
+        {
+            Rotor rotor = NewRotor();
+            MainOptions.Instance["Difficulty"].Value = Options.Difficulty.Hard;
+            Shuffler.Shuffle(rotor);
+            Assert.False(rotor.silos[Constants.MaxColors - 1].IsUniform);
+        }
+
+        [Fact]
         public void RotationTurnsOneSiloExactlyAndAPositiveIncrementMovesTheHoleUp()
         {
             Rotor rotor = NewRotor();

@@ -36,10 +36,10 @@ namespace RotorMania
                 // Step 2: Generate 2 random numbers representing 2 random colors
                 // from among the ones defined in Constants.Colors.
 
-                int color1 = Util.Random.Next(0, Constants.Colors.Length - 1);
-                // Random.Next excludes its upper bound, so with Length - 1 as that bound the color
-                // index runs from 0 to Length - 2; with 6 colors it is 0..4.
-                int color2 = Util.Random.Next(0, Constants.Colors.Length - 1);
+                int color1 = Util.Random.Next(0, Constants.Colors.Length);
+                // Random.Next excludes its upper bound, so the color index runs from 0 to
+                // Length - 1; with 6 colors it is 0..5.
+                int color2 = Util.Random.Next(0, Constants.Colors.Length);
 
                 // Step 3: Generate 2 random numbers representing the position
                 // of a plate in the silo.
