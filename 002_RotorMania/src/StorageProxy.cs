@@ -103,9 +103,9 @@ namespace RotorMania
 					try
 					{
 						// This is asynchronous: device is set later, in the callback, possibly on
-						// another thread.
-						Guide.BeginShowStorageDeviceSelector(StorageDeviceSelectorCallback, null);
+						// another thread, so the flag is raised before the callback can clear it.
 						showed = true;
+						Guide.BeginShowStorageDeviceSelector(StorageDeviceSelectorCallback, null);
 					}
 					catch
 					{
@@ -140,8 +140,9 @@ namespace RotorMania
 			if (result != null && result.IsCompleted)
 			{
 				// EndShowStorageDeviceSelector can return null when the user cancels; the
-				// Initialized check then treats the device as missing.
+				// selector may then be shown again.
 				device = Guide.EndShowStorageDeviceSelector(result);
+				showed = device != null;
 				// Handlers run on the callback's thread.
 				FireEvent();
 			}
@@ -183,6 +184,7 @@ namespace RotorMania
 				string filename = Path.Combine(container.Path, fileName);
 
 				//Create the file.
+				using (container)
 				using (FileStream stream = File.Create(filename))
 				{
 					try
