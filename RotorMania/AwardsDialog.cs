@@ -117,9 +117,9 @@ namespace RotorMania
 
             // With Width 600: column step = (600 - 100) / 3 = 166, and the first centre is 166 / 2
             // + 50 - 10 = 123, then 289 and 455.
-            int deltaX = 50;
-            int deltaY = (Width - deltaX * 2) / 3;
-            int xpos = deltaY / 2 + deltaX - 10;
+            int margin = 50;
+            int columnWidth = (Width - margin * 2) / 3;
+            int xpos = columnWidth / 2 + margin - 10;
 
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             for (int i = 0; i < Awards.MaxAwards; i++)
@@ -141,7 +141,7 @@ namespace RotorMania
                     }
                 }
                 // Advances even for unawarded entries, so each award keeps a fixed column.
-                xpos += deltaY;
+                xpos += columnWidth;
             }
             spriteBatch.End();
         }

@@ -392,27 +392,27 @@ namespace RotorMania
                 pass.Begin();
 
                 //Draws the scene
-                foreach (GameObject mlo in scene.GameObjects)
+                foreach (GameObject gameObject in scene.GameObjects)
                 {  
 
-                Model m = mlo.model;
+                Model model = gameObject.model;
 
-                    foreach (ModelMesh mesh in m.Meshes)
+                    foreach (ModelMesh mesh in model.Meshes)
                     {
                         foreach (ModelMeshPart part in mesh.MeshParts)
                         {
 
                             // World * View * Projection is the order XNA's row-vector matrices
                             // need.
-                            effect.Parameters["matWorldViewProj"].SetValue( mlo.Transform * scene.Camera.ViewMatrix * scene.Camera.ProjectionMatrix);
-                            effect.Parameters["matInverseWorld"].SetValue(Matrix.Invert(mlo.Transform));
-                            effect.Parameters["vDiffuseColor"].SetValue(mlo.color.ToVector4());
+                            effect.Parameters["matWorldViewProj"].SetValue( gameObject.Transform * scene.Camera.ViewMatrix * scene.Camera.ProjectionMatrix);
+                            effect.Parameters["matInverseWorld"].SetValue(Matrix.Invert(gameObject.Transform));
+                            effect.Parameters["vDiffuseColor"].SetValue(gameObject.color.ToVector4());
 
                             // ColorMap is only written for textured objects. An untextured object
                             // keeps the map set for the previous one.
-                            if (mlo.texture != null)
+                            if (gameObject.texture != null)
                             {
-                                effect.Parameters["ColorMap"].SetValue(mlo.texture);
+                                effect.Parameters["ColorMap"].SetValue(gameObject.texture);
                             }
 
                             // Binds the mesh's shared vertex and index buffers with this part's

@@ -23,8 +23,8 @@ namespace RotorMania
         private SpriteBatch spriteBatch;
 
         private Vector2 position;
-        private Vector2 position2;
-        private Vector2 position3;
+        private Vector2 splashPosition;
+        private Vector2 textPosition;
         private Vector2 position4;
 
         private float alpha;
@@ -62,9 +62,9 @@ namespace RotorMania
             backgroundOffset = new Vector2((backgroundSize.Width - background.Width) / 2, (backgroundSize.Height - background.Height) / 2);
 
             font = content.Load<SpriteFont>("Fonts\\RotorMania");
-            position2 = new Vector2(backgroundSize.Width / 2 - splash.Width / 2, backgroundSize.Height / 2 - splash.Height / 2);
-            position3.X = backgroundSize.Width / 2 - font.MeasureString(XBoxContinueString).X / 2;
-            position3.Y = position2.Y + 160;
+            splashPosition = new Vector2(backgroundSize.Width / 2 - splash.Width / 2, backgroundSize.Height / 2 - splash.Height / 2);
+            textPosition.X = backgroundSize.Width / 2 - font.MeasureString(XBoxContinueString).X / 2;
+            textPosition.Y = splashPosition.Y + 160;
         }
 
         public override void UnloadContent()
@@ -89,7 +89,7 @@ namespace RotorMania
         {
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(background, backgroundOffset, Color.White);
-            spriteBatch.Draw(splash, position2, null, Color.White);
+            spriteBatch.Draw(splash, splashPosition, null, Color.White);
 
             string text = PCContinueString;
 #if XBOX360
@@ -97,7 +97,7 @@ namespace RotorMania
 #endif
             if (System.DateTime.Now.Second % 2 == 0)
             {
-                spriteBatch.DrawString(font, text, position3, Color.White);
+                spriteBatch.DrawString(font, text, textPosition, Color.White);
             }
 
             spriteBatch.End();

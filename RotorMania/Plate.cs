@@ -61,15 +61,15 @@ namespace RotorMania
         {
             // The top plate (index MaxPlates - 1) uses the slider blade mesh and gets placeholder
             // slots instead of coloured cylinders.
-            bool isTopGun = index == Constants.MaxPlates - 1;
-            string blade = isTopGun ? "Meshes\\slider-blade" : "Meshes\\blade";
+            bool isTopPlate = index == Constants.MaxPlates - 1;
+            string blade = isTopPlate ? "Meshes\\slider-blade" : "Meshes\\blade";
             model = content.Load<Model>(blade);
             color = new Color(70, 10, 5);
             orientation.X = -MathHelper.PiOver2;
 
             // Plates stack upward by VerticalStep per index, so index 0 sits at Y = 0.
             position.Y = index * Constants.VerticalStep;
-            if (!isTopGun)
+            if (!isTopPlate)
             {
                 for (int i = 0; i < Constants.MaxColors; i++)
                 {

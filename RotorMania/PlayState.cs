@@ -250,10 +250,10 @@ namespace RotorMania
 			baseCap = new DefaultGameObject(content.Load<Model>(@"Meshes\cap-b"));
 			baseCap.color = ringColor;
 			
-			Plate[] slots = new Plate[Constants.MaxPlates];
+			Plate[] plates = new Plate[Constants.MaxPlates];
 			for (int i = 0; i < Constants.MaxPlates; i++)
 			{
-				slots[i] = new Plate(content, i);
+				plates[i] = new Plate(content, i);
 			}
 
 			infoPanel = content.Load<Texture2D>(@"Textures\infodlg");
@@ -269,7 +269,7 @@ namespace RotorMania
 				stickers[description] = content.Load<Texture2D>(string.Format(@"Textures\{0}", description));
 			}
 			
-			rotor = new Rotor(slots);
+			rotor = new Rotor(plates);
 			// The resume request from ResumeLast is used once; it replaces the new rotor with the
 			// saved one and is then cleared.
 			if (resume) 
@@ -674,8 +674,8 @@ namespace RotorMania
 		{
 			// The pointer height divided by the vertical step gives the plate index; the clamp in
 			// the pointer moves keeps it within the plates array.
-			int slotNumber = (int)(pointer.position.Y / Constants.VerticalStep);
-			return rotor.plates[slotNumber];
+			int plateIndex = (int)(pointer.position.Y / Constants.VerticalStep);
+			return rotor.plates[plateIndex];
 		}
 
 		protected virtual void ProcessXBoxInputs()
@@ -785,10 +785,10 @@ namespace RotorMania
 			{
 				// The effect is centered on the projected position of the middle plate's slot in
 				// the selected silo.
-				Vector2 sto = camera.Project(rotor.SelectedSilo.slots[(Constants.MaxPlates - 1)/2].obj.position);
+				Vector2 center = camera.Project(rotor.SelectedSilo.slots[(Constants.MaxPlates - 1)/2].obj.position);
 				Rectangle r = new Rectangle(0, 0, (int) (rays.Width*raysScale), (int) (rays.Height*raysScale));
-				Vector2 centered = sto - new Vector2((rays.Width*raysScale)/2, (rays.Height*raysScale)/2);
-				Vector2 centere = sto - new Vector2(emark.Width/2, emark.Height/2);
+				Vector2 centered = center - new Vector2((rays.Width*raysScale)/2, (rays.Height*raysScale)/2);
+				Vector2 emarkPosition = center - new Vector2(emark.Width/2, emark.Height/2);
 				r.X = (int) centered.X;
 				r.Y = (int) centered.Y;
 				
@@ -800,7 +800,7 @@ namespace RotorMania
 
 				spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 				spriteBatch.Draw(rays, r, c);
-				spriteBatch.Draw(emark, centere, Color.White);
+				spriteBatch.Draw(emark, emarkPosition, Color.White);
 				spriteBatch.End();
 
 				raysScale += raysScaleStep;
