@@ -118,7 +118,7 @@ namespace RotorMania
             // With Width 600: column step = (600 - 100) / 3 = 166, and the first centre is 166 / 2
             // + 50 - 10 = 123, then 289 and 455.
             int margin = 50;
-            int columnWidth = (Width - margin * 2) / 3;
+            int columnWidth = (Width - margin * 2) / Awards.MaxAwards;
             int xpos = columnWidth / 2 + margin - 10;
 
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);

@@ -92,7 +92,7 @@ namespace RotorMania
         public override void Draw(GameTime gameTime)
         {
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            spriteBatch.Draw(logo, position, null, new Color((byte)255, (byte)255, (byte)255, alpha));
+            spriteBatch.Draw(logo, position, null, new Color(255, 255, 255, alpha));
             spriteBatch.End();
         }
     }

@@ -164,7 +164,7 @@ namespace RotorMania
 			pointer = new DefaultGameObject(content.Load<Model>(@"Meshes\pointer"));
 			pointer.texture = content.Load<Texture2D>(@"Textures\pointer");
 			pointer.color = Color.White;
-			pointer.orientation.X = (float) -Math.PI/2;
+			pointer.orientation.X = -MathHelper.PiOver2;
 			pointer.position.Z = Constants.Radius+1.5f;
 
 		    gameOptionsDlg = new OptionsDialog(new GameOptions(), graphics, "optionsdlg");
@@ -182,44 +182,44 @@ namespace RotorMania
 			space = new DefaultGameObject(content.Load<Model>(@"Meshes\wall-lower"));
 			space.color = new Color(255, 255, 169);
 			space.scale = 2f;
-			space.orientation.X = (float) -Math.PI/2;
+			space.orientation.X = -MathHelper.PiOver2;
 			space.position.Y += 600f;
 			scene.AddGameObject(space);
 
 			wallRing = new DefaultGameObject(content.Load<Model>(@"Meshes\ring"));
 			wallRing.color = Color.Beige;
 			wallRing.scale = 2f;
-			wallRing.orientation.X = (float) -Math.PI/2;
+			wallRing.orientation.X = -MathHelper.PiOver2;
 			wallRing.position.Y += 812f;
 
 			floor = new DefaultGameObject(content.Load<Model>(@"Meshes\floor"));
 			floor.color = Color.Beige;
 			floor.texture = content.Load<Texture2D>(@"Textures\floor");
 			floor.scale = 2f;
-			floor.orientation.X = (float) -Math.PI/2;
+			floor.orientation.X = -MathHelper.PiOver2;
 			floor.position.Y += 605f;
 
 			wallUpper = new DefaultGameObject(content.Load<Model>(@"Meshes\wall-upper"));
 			wallUpper.color = new Color(217, 136, 28);
 			wallUpper.scale = 2f;
-			wallUpper.orientation.X = (float) -Math.PI/2;
+			wallUpper.orientation.X = -MathHelper.PiOver2;
 			wallUpper.position.Y += 813f;
 
 			skirting = new DefaultGameObject(content.Load<Model>(@"Meshes\skirting"));
 			skirting.color = Color.Beige;
 			skirting.scale = 2f;
-			skirting.orientation.X = (float) -Math.PI/2;
+			skirting.orientation.X = -MathHelper.PiOver2;
 			skirting.position.Y += 600f;
 
 			Model frame = content.Load<Model>(@"Meshes\picture-frame");
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < wallScrolls.Length; i++)
 			{
 				wallScrolls[i] = new DefaultGameObject(frame);
 				wallScrolls[i].texture = content.Load<Texture2D>(string.Format(@"Textures\ws0{0}", i+1));
 				wallScrolls[i].position.Z = -415;
 				wallScrolls[i].position.Y = -50;
 				wallScrolls[i].rotation.Y = (float) (Math.PI/3)*i;
-				wallScrolls[i].orientation.X = (float) -Math.PI/2;
+				wallScrolls[i].orientation.X = -MathHelper.PiOver2;
 				wallScrolls[i].scale = 2.5F;
 			}
 
@@ -228,7 +228,7 @@ namespace RotorMania
 			god.color = Color.Ivory;
 			god.scale = 0.28f;
 			god.position.Y = 85;
-			god.orientation.X = (float) -Math.PI/2;
+			god.orientation.X = -MathHelper.PiOver2;
 			scene.AddGameObject(god);
 
 			lotus = new DefaultGameObject(content.Load<Model>(@"Meshes\lotus"));
@@ -236,7 +236,7 @@ namespace RotorMania
 			lotus.position.Z = 16;
 			lotus.scale = 1.5f;
 			lotus.position.Y = 125;
-			lotus.orientation.X = (float) -Math.PI/2;
+			lotus.orientation.X = -MathHelper.PiOver2;
 			lotus.position.X = -27;
 			scene.AddGameObject(lotus);
 
@@ -487,14 +487,14 @@ namespace RotorMania
 				int nextPosition = (int)Math.Round(((camera.Angle + 180) % 360) / (360 / Constants.MaxColors));
 				// Round can return MaxColors for angles just under a full turn, so that value is
 				// folded back to silo 0 to keep the index in range.
-				nextPosition = nextPosition == 6 ? 0 : nextPosition;
+				nextPosition = nextPosition == Constants.MaxColors ? 0 : nextPosition;
 				// The previous silo index is recovered from the pointer's own rotation rather than
 				// stored, so the pointer rotation must always be set in whole silo steps.
 				int prevPosition = (int) Math.Round(pointer.rotation.Y/(2*Math.PI/Constants.MaxColors));
 				if (nextPosition != prevPosition)
 				{
 					SoundProxy.PlaySound("select");
-					pointer.rotation.Y = nextPosition * (float)(Math.PI * 2) / Constants.MaxColors;
+					pointer.rotation.Y = nextPosition * MathHelper.TwoPi / Constants.MaxColors;
 					// The selected height is carried over to the new silo so the pointer keeps its
 					// vertical position when it moves around the rotor.
 					int currentIndex = rotor.silos[prevPosition].SelectedIndex;
@@ -795,7 +795,7 @@ namespace RotorMania
 				Color c = Color.White;
 				// Opacity falls as the rays grow: with a max of 2, a scale of 1 gives full alpha
 				// 255 and 1.5 gives 255 - 255*0.25, about 191.
-				float op = (raysScale - 1)/(RaysScaleMax*1.0f);
+				float op = (raysScale - 1)/RaysScaleMax;
 				c.A = (byte) Math.Round(255 - 255*op);
 
 				spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
@@ -835,7 +835,7 @@ namespace RotorMania
 			GraphicsProxy.DrawGameObject(skirting, camera.ViewMatrix, camera.ProjectionMatrix);
 			GraphicsProxy.DrawGameObject(floor, camera.ViewMatrix, camera.ProjectionMatrix);
 
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < wallScrolls.Length; i++)
 			{
 				GraphicsProxy.DrawGameObject(wallScrolls[i], camera.ViewMatrix, camera.ProjectionMatrix);
 			}

@@ -90,10 +90,10 @@ namespace RotorMania
                 {
                     // Each color gets an even share of a full turn; with 6 colors the angles step
                     // by 60 degrees.
-                    rotor.plates[plate].slots[color].obj.rotation.Y = (float)color * (MathHelper.Pi * 2) / (float)Constants.MaxColors;
+                    rotor.plates[plate].slots[color].obj.rotation.Y = color * MathHelper.TwoPi / Constants.MaxColors;
                     // Plates are stacked upward by one VerticalStep per index, so plate 0 sits at
                     // height zero.
-                    rotor.plates[plate].slots[color].obj.position.Y = plate * RotorMania.Constants.VerticalStep;
+                    rotor.plates[plate].slots[color].obj.position.Y = plate * Constants.VerticalStep;
 
                 }
             }

@@ -17,7 +17,7 @@ namespace RotorMania.GameObjects
         public Selector(Model model) : base(model)
         {
             // Pitches the model a quarter turn about X.
-            orientation.X = (float)(-Math.PI * 0.5);
+            orientation.X = -MathHelper.PiOver2;
             position = new Vector3(0f, 0f, 0f);
             temp = position;
             color = Color.SkyBlue;
@@ -26,7 +26,7 @@ namespace RotorMania.GameObjects
         public override void Update(GameTime time)
         {
             // Grows by 0.02 each update.
-            alpha += (RotationSpeed) % (2 * ((float)Math.PI));
+            alpha += RotationSpeed % MathHelper.TwoPi;
 
             // Bobs between 2 and 8 units above position.Y; with alpha * 5, one full bob takes
             // about 63 updates.
