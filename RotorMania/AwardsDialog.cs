@@ -46,7 +46,7 @@ namespace RotorMania
         {
             base.Show();
             awards = StorageProxy.LoadAwards(BaseState.PlayerTagName);
-            HiScore hiscore = StorageProxy.LoadHiscore(BaseState.PlayerTagName);
+            StorageProxy.LoadHiscore(BaseState.PlayerTagName);
         }
 
         public override void Update(GameTime gameTime)

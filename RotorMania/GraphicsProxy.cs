@@ -117,13 +117,6 @@ namespace RotorMania
 
             Vector4 vEyePos = new Vector4(x, y, 80.0f, 0.0f);
 
-            Vector4 vecDiffuse = new Vector4(1.0f, 1.0f, 1.0f, 1.0f);
-            Vector4 vecAmbient = new Vector4(0.0f, 0.0f, 0.0f, 1.0f);
-            Vector4 vecSpecular = new Vector4(0.5f, 0.5f, 0.5f, 1.0f);
-
-
-            Matrix matTranspose = Matrix.Identity;
-             Matrix.Invert(matTranspose);
             Vector4 vecLightDirection = new Vector4(0.0f, 0.0f, 1.0f, 1.0f);
 
             effect.Parameters["vLightDirection"].SetValue(vecLightDirection);
@@ -222,7 +215,6 @@ namespace RotorMania
                     // origin, then scaled, then moved to position.
                     effect.World = Matrix.CreateRotationZ(gameObject.orientation.Z)*Matrix.CreateScale(scale)*Matrix.CreateTranslation(position);
                     effect.DiffuseColor = gameObject.color.ToVector3();
-                       effect.DiffuseColor = gameObject.color.ToVector3();
                     
                 }
                 mesh.Draw();

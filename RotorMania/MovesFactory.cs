@@ -26,7 +26,6 @@ namespace RotorMania
         public static IMove Create(Rotor rotor, int nextSilo)
         {
             IMove move = null;
-            int level = (int)MainOptions.Instance["Difficulty"].Value;
             Slide slide;
             Rotation rotate;
 

@@ -44,7 +44,7 @@ namespace RotorMania
 		{
 			get
 			{
-				Int32 time = 0; ;
+				Int32 time = 0;
 
 				// Remaining time is clamped to zero once the elapsed ticks reach the countdown.
 				TimeSpan span = 

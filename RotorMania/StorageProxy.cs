@@ -370,9 +370,7 @@ namespace RotorMania
 		{
 			// The result is null when there is no stored options file; the caller keeps the
 			// current values then.
-			OptionsSave save = Load(GetUserFileName(user, OptionsFile), typeof(OptionsSave)) as OptionsSave; ;
-
-			return save;
+			return Load(GetUserFileName(user, OptionsFile), typeof(OptionsSave)) as OptionsSave;
 		}
 
 
